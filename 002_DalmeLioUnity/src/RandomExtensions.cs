@@ -1,0 +1,21 @@
+using System;
+using UnityEngine;
+
+public static class RandomExtensions
+{
+	/// <summary>
+	/// Normalizes three NextDouble values, so the result has length one.
+	/// </summary>
+	public static Vector3 UnitSphere(this Random random)
+	{
+		var vec = new Vector3((float) random.NextDouble(), (float) random.NextDouble(), (float) random.NextDouble());
+		return vec.normalized;
+	}
+	
+	public static Vector3 InsideUnitSphere(this Random random)
+	{
+		// Returns the raw components, each in [0, 1).
+		var vec = new Vector3((float) random.NextDouble(), (float) random.NextDouble(), (float) random.NextDouble());
+		return vec;
+	}
+}
