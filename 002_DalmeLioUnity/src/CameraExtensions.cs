@@ -88,11 +88,11 @@ namespace DalmeLio.Unity
         }
 
         /// <summary>
-        /// The ray uses Camera.main, not the camera passed in, and a miss gives null.
+        /// The ray is cast from this camera, and a miss gives null.
         /// </summary>
         public static T GetComponentAtScreenXy<T>(this Camera me, Vector3 screenXy, int layerMask = -1) where T : Component
         {
-            var ray = Camera.main.ScreenPointToRay(screenXy);
+            var ray = me.ScreenPointToRay(screenXy);
             RaycastHit hit;
 
             if (Physics.Raycast(ray, out hit, float.MaxValue, layerMask))

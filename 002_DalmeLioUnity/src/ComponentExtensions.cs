@@ -61,8 +61,7 @@ namespace DalmeLio.Unity
         }
 
         /// <summary>
-        /// With no network connections the position and rotation are ignored, and the copy keeps
-        /// the prefab's transform.
+        /// With no network connections the copy is made locally, at the position and rotation.
         /// </summary>
         public static T InstantiateNetworkOrLocal<T>(this T me, Vector3 position, Quaternion rotation) where T : Component
         {
@@ -71,7 +70,7 @@ namespace DalmeLio.Unity
             if (Network.connections.Length > 0)
                 return Network.Instantiate(me, position, rotation, 0) as T;
 
-            return UnityEngine.Object.Instantiate(me) as T;
+            return UnityEngine.Object.Instantiate(me, position, rotation) as T;
         }
 
         public static void DestroyGameObject(this Component me)

@@ -12,10 +12,10 @@ namespace DalmeLio.Unity
 			if (me == null)
 				throw new ArgumentNullException();
 
-			// Always takes the first child, since each destroyed child shifts the rest down.
-			while (me.childCount>0)
+			// Destroy is deferred to the end of the frame, so the children stay until then.
+			for (int i = me.childCount - 1; i >= 0; i--)
 			{
-				var child = me.GetChild(0);
+				var child = me.GetChild(i);
 				child.DestroyGameObject();
 			}
 		}

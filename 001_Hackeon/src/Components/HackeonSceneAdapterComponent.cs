@@ -1,6 +1,5 @@
 using System;
 using Hackeon.Components;
-using Hackeon.Components.Abilities;
 using Hackeon.Models;
 using Hackeon.Programs;
 using Hackeon.Service.Mutators;
@@ -71,6 +70,7 @@ namespace Hackeon.Components
         /// </summary>
         public void Awake()
         {
+            Log.SetImplementation(new UnityLog());
             this.ExecuteBootstrapAttributes();
         }
 

@@ -10,7 +10,6 @@ using Hackeon.Models;
 using Hackeon.Programs;
 using Hackeon.UI.Activities;
 using Hackeon.Components;
-using Hackeon.Inputs;
 
 namespace Hackeon.Components {
 	/// <summary>

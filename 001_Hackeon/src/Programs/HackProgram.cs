@@ -2,6 +2,7 @@ using Hackeon.Components;
 using Hackeon.Models;
 using Hackeon.Service.Mutators;
 using DalmeLio.Unity;
+using DalmeLio.Unity.Adapters;
 using DalmeLio.Unity.UnityPatterns;
 using UnityEngine;
 using Object = UnityEngine.Object;

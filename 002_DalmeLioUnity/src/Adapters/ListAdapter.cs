@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using DalmeLio.Unity.Imports;
 using UnityEngine;
 
 namespace DalmeLio.Unity.Adapters
@@ -9,9 +8,18 @@ namespace DalmeLio.Unity.Adapters
     // i.e. a list of 1000 messages backed by a number of Chat Message pool objects in a display.
     public class ListAdapter<TData, TPrefab> where TPrefab : Component, IListAdapterItem<TData, TPrefab>
     {
-        public ListAdapter(Func<TPrefab> prefabFactory, Transform container)
+        public ListAdapter(Transform container, IEnumerable<TData> items, Func<TPrefab> prefabFactory)
         {
             _container = container;
+            _prefabFactory = prefabFactory;
+            _items = new Dictionary<TData, TPrefab>();
+
+            foreach (var item in items)
+            {
+                var component = _prefabFactory().Parent(_container);
+                component.PopulateFromData(this, item);
+                _items[item] = component;
+            }
         }
 
         readonly Transform _container;

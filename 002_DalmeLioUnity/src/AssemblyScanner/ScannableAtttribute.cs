@@ -12,14 +12,14 @@ namespace DalmeLio.Unity.AssemblyScanner
     public class ScannableAtttribute : Attribute
     {
         /// <summary>
-        /// Scans the executing assembly, not the one passed in; that one only receives the log
-        /// call. The query is lazy, so each enumeration creates new instances.
+        /// Scans the assembly passed in. The query is lazy, so each enumeration creates new
+        /// instances.
         /// </summary>
         public static IEnumerable<T> InstantiateAllOfType<T>(Assembly assembly)
         {
             var filterType = typeof(T);
 
-            var types = from t in Assembly.GetExecutingAssembly().GetTypes()
+            var types = from t in assembly.GetTypes()
                         where filterType.IsAssignableFrom(t) && !t.IsAbstract &&
                         t.GetCustomAttributes(typeof(ScannableAtttribute), false).Any()
                         select t;

@@ -1,7 +1,6 @@
 using System.Linq;
 using UnityEngine;
 using DalmeLio.Unity.Attributes;
-using DalmeLio.Unity.Imports;
 
 namespace DalmeLio.Unity.Components
 {

@@ -15,7 +15,7 @@ namespace DalmeLio.Unity.LogImpl
 		public TraceLog()
 		{
 			var logListener = new TextWriterTraceListener(System.Console.Out);
-			Debug.Listeners.Add(logListener);
+			Trace.Listeners.Add(logListener);
 		}
 
 		protected override void OnWrite (object context, Level level, string text)

@@ -1,4 +1,5 @@
 using Hackeon.Components;
+using Hackeon.Models;
 using Hackeon.Programs;
 using DalmeLio.Unity;
 using DalmeLio.Unity.Activities;
@@ -30,7 +31,7 @@ namespace Hackeon.UI.Activities
             {
                 CameraAnimator
                     .SetFocus(NodeListAdapter.GetComponentForData(startNode).transform)
-                    .SetRangeWithYOffset(15);
+                    .SetRangeWithYOffset(15, 0);
             }
         }
 

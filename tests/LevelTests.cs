@@ -1,0 +1,40 @@
+using System.Linq;
+using Hackeon.Models;
+using Hackeon.Service.Mutators;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace Tests
+{
+    public class LevelTests
+    {
+        static Level Generate(int seed)
+        {
+            var level = new Level { Seed = new[] { seed } };
+            Mutators.All.Apply(level);
+            return level;
+        }
+
+        [Fact]
+        public void SeedGivesTheSameLevelWithStartDiscoveredAndGoalLast()
+        {
+            var level = Generate(250);
+            var again = Generate(250);
+
+            Assert.Equal(50, level.Nodes.Count);
+            Assert.Equal(level.Nodes.Select(n => n.Position), again.Nodes.Select(n => n.Position));
+            Assert.Equal(level.Nodes.Select(n => n.Cores), again.Nodes.Select(n => n.Cores));
+            Assert.NotEqual(level.Nodes.Select(n => n.Position), Generate(251).Nodes.Select(n => n.Position));
+            Assert.All(level.Nodes, n => Assert.InRange(n.Position.magnitude, 0f, 50f));
+            Assert.All(level.Nodes, n => Assert.InRange(n.Cores, 1, 9));
+
+            Assert.Equal(NodeState.Discovered, level.StartNode.State);
+            Assert.NotEmpty(level.StartNode.Connections);
+            Assert.All(level.StartNode.Connections, n => Assert.Equal(NodeState.Undiscovered, n.State));
+            Assert.True(level.GoalNode.IsGoal);
+            Assert.Same(level.Nodes.Last(), level.GoalNode);
+            Assert.All(level.Nodes.Where(n => n != level.StartNode && !level.StartNode.Connections.Contains(n)), n => Assert.Equal(NodeState.Hidden, n.State));
+        }
+    }
+}
