@@ -176,8 +176,8 @@ namespace Hackeon.Play
         }
 
         /// <summary>
-        /// The labels drawn, the nodes on screen, the live lines, the floating texts, the camera and
-        /// the sounds played since the last show.
+        /// The labels drawn, the nodes on screen, the live lines, the ping effects, the floating
+        /// texts, the camera and the sounds played since the last show.
         /// </summary>
         public void Show(TextWriter output)
         {
@@ -201,6 +201,12 @@ namespace Hackeon.Play
                 output.WriteLine("line \"{0}\" with {1} segments", line.name, segments.Length);
                 foreach (var segment in segments)
                     output.WriteLine("  {0} to {1} {2}", segment.Key[0], segment.Key[1], segment.Value);
+            }
+
+            foreach (PingEffectComponent ping in UnityEngine.Object.FindObjectsOfType(typeof(PingEffectComponent)))
+            {
+                var screen = MainCamera.WorldToScreenPoint(ping.transform.position);
+                output.WriteLine("ping at {0:0} {1:0} size {2}", screen.x, screen.y, ping.GetComponent<ParticleSystem>().startSize);
             }
 
             foreach (FloatingTextComponent text in UnityEngine.Object.FindObjectsOfType(typeof(FloatingTextComponent)))

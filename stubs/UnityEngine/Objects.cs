@@ -49,7 +49,7 @@ namespace UnityEngine
             var copy = CloneObjects(go, null, map);
             foreach (var pair in map.Where(p => p.Key is Component && !(p.Key is Transform)))
                 foreach (var field in pair.Key.GetType().GetFields(BindingFlags.Instance | BindingFlags.Public)
-                             .Where(f => !f.IsNotSerialized && !f.IsInitOnly))
+                             .Where(f => (f.Attributes & FieldAttributes.NotSerialized) == 0 && !f.IsInitOnly))
                 {
                     var value = field.GetValue(pair.Key);
                     Object mapped;
