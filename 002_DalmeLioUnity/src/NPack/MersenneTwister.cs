@@ -47,7 +47,7 @@ namespace DalmeLio.Unity.NPack
 		/// <summary>
 		/// The next 32-bit output of the generator.
 		/// </summary>
-		public uint NextUInt32()
+		uint NextUInt32()
 		{
 			uint y;
 			if (_mti >= N)
