@@ -28,14 +28,18 @@ namespace UnityEngine
 
         public static Object Instantiate(Object original)
         {
-            var go = original is Component ? ((Component)original).gameObject : (GameObject)original;
-            return Clone(original, go, go.transform.position, go.transform.rotation);
+            var transform = GameObjectOf(original).transform;
+            return Instantiate(original, transform.position, transform.rotation);
         }
 
         public static Object Instantiate(Object original, Vector3 position, Quaternion rotation)
         {
-            var go = original is Component ? ((Component)original).gameObject : (GameObject)original;
-            return Clone(original, go, position, rotation);
+            return Clone(original, GameObjectOf(original), position, rotation);
+        }
+
+        static GameObject GameObjectOf(Object original)
+        {
+            return original is Component ? ((Component)original).gameObject : (GameObject)original;
         }
 
         /// <summary>
