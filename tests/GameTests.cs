@@ -14,14 +14,14 @@ using Xunit;
 namespace Tests
 {
     /// <summary>
-    /// The game's jobs, through Play's own scene and typed input. Seed 121: the start node (7
-    /// cores) is linked to the goal, and hidden nodes lie within its watchtower radius.
+    /// The game's jobs, through Play's own scene and typed input. Seed 1, the default: the start
+    /// node (8 cores) is linked to the goal, and hidden nodes lie within its watchtower radius.
     /// </summary>
     public class GameTests
     {
         static Host Start(bool tutorial = false)
         {
-            var host = Host.Build(121, tutorial);
+            var host = Host.Build(1, tutorial);
             host.Wait(2);
             return host;
         }
@@ -64,9 +64,9 @@ namespace Tests
 
             Assert.Contains("[Log] Log set to type UnityLog.", log.ToString());
             Assert.Contains("node 0 at 512 384 Discovered glow " + Color.green, output);
-            Assert.Contains("node 49 at ", output);
-            Assert.Contains("Undiscovered goal glow " + Color.magenta, output);
-            Assert.Contains("label \"7\"", output);
+            Assert.Contains("node 34 at 624 84 Undiscovered glow " + Color.gray, output);
+            Assert.Contains("label \"8\"", output);
+            Assert.All(level.Nodes, n => Assert.Equal(n == level.StartNode ? NodeState.Discovered : level.StartNode.Connections.Contains(n) ? NodeState.Undiscovered : NodeState.Hidden, n.State));
             Assert.Equal(50, level.Nodes.Select(host.Adapter.NodeListAdapter.GetComponentForData).Distinct().Count());
             Assert.All(level.Nodes, n => Assert.Equal(n.State != NodeState.Hidden, host.Adapter.NodeListAdapter.GetComponentForData(n).gameObject.activeSelf));
             Assert.Equal(level.StartNode.Connections.Count, VectorLine.Live.Single(l => l.name == "Node Connections").Segments.Count());
@@ -88,8 +88,11 @@ namespace Tests
             Assert.IsType<HackProgram>(Assert.Single(level.Programs));
             Assert.Equal(NodeState.Hacking, start.State);
 
+            var hackLine = VectorLine.Live.Single(l => l.name == "Line");
+            var drawn = Vector3.Distance(hackLine.points3[0], hackLine.points3[1]);
             var time = HackProgram.ComputeHackTime(start, target, Params.HackBaseTime);
             host.Wait(time - 0.2f);
+            Assert.True(Vector3.Distance(hackLine.points3[0], hackLine.points3[1]) > drawn);
             Assert.Equal(NodeState.Undiscovered, target.State);
             host.Wait(0.4f);
 
@@ -107,7 +110,10 @@ namespace Tests
         {
             var host = Start();
             var level = host.Adapter.LevelData;
-            var unlinked = level.Nodes.Skip(1).First(n => !level.StartNode.Connections.Contains(n) && n.Position.z > -5);
+            Do(host, Enumerable.Repeat("wheel -1", 6).ToArray());
+            host.Wait(2);
+            var unlinked = level.Nodes.Skip(1).Select(n => new { n, p = host.MainCamera.WorldToScreenPoint(n.Position) })
+                .First(a => !level.StartNode.Connections.Contains(a.n) && a.p.z > 0 && a.p.x > 0 && a.p.x < 1024 && a.p.y > 0 && a.p.y < 768).n;
             unlinked.State = NodeState.Undiscovered;
             host.Adapter.NodeListAdapter.InvalidateListItem(unlinked);
 
@@ -131,6 +137,7 @@ namespace Tests
             var radius = WatchtowerProgram.ComputeWatchtowerRadius(start);
             var hidden = level.Nodes.Where(n => n.State == NodeState.Hidden && Vector3.Distance(n.Position, start.Position) < radius).ToList();
             Assert.NotEmpty(hidden);
+            var beyond = level.Nodes.Where(n => n.State == NodeState.Hidden && Vector3.Distance(n.Position, start.Position) >= radius).ToList();
 
             Do(host, "down 0 512 384", "move 530 400", "move 20 384");
             var preview = VectorLine.Live.Single(l => l.name == "Watchtower Radius");
@@ -141,6 +148,7 @@ namespace Tests
             Assert.IsType<WatchtowerProgram>(Assert.Single(level.Programs));
             Assert.Equal(NodeState.Hacking, start.State);
             Assert.All(hidden, n => Assert.Equal(NodeState.Undiscovered, n.State));
+            Assert.All(beyond, n => Assert.Equal(NodeState.Hidden, n.State));
             Assert.All(hidden, n => Assert.True(host.Adapter.NodeListAdapter.GetComponentForData(n).gameObject.activeSelf));
             var ping = (PingEffectComponent)Assert.Single(UnityEngine.Object.FindObjectsOfType(typeof(PingEffectComponent)));
             Assert.Equal(start.Position, ping.transform.position);
@@ -170,6 +178,7 @@ namespace Tests
             Do(host, "down 1 512 384", "up 1");
             Assert.Empty(level.Programs);
             Assert.All(revealed, n => Assert.Equal(NodeState.Hidden, n.State));
+            Assert.All(start.Connections, n => Assert.Equal(NodeState.Undiscovered, n.State));
             Assert.Empty(UnityEngine.Object.FindObjectsOfType(typeof(PingEffectComponent)));
         }
 
@@ -190,13 +199,16 @@ namespace Tests
             Drag(host, 2, "300 300", "335 315");
             Assert.Equal(focus - right * 2f, rig.FocusPoint);
 
+            host.Wait(3);
+            var camera = host.MainCamera.transform;
+            var settled = camera.position;
+            Assert.True(Vector3.Distance(settled, rig.transform.position) < 0.1f);
             Do(host, "wheel 1");
             Assert.Equal(range * 0.9f, Vector3.Distance(rig.FocusPoint, rig.transform.position), 3);
+            Assert.InRange(Vector3.Distance(camera.position, rig.transform.position), 0.1f, Vector3.Distance(settled, rig.transform.position) - 0.1f);
             Do(host, "wheel -1");
             Assert.Equal(range, Vector3.Distance(rig.FocusPoint, rig.transform.position), 3);
 
-            host.Wait(3);
-            Assert.True(Vector3.Distance(host.MainCamera.transform.position, rig.transform.position) < 0.1f);
             var node = host.Adapter.LevelData.StartNode.Connections.First();
             Do(host, "down 0 " + At(host, node), "up 0");
             Assert.Equal(node.Position, rig.FocusPoint);
@@ -208,6 +220,9 @@ namespace Tests
         {
             var host = Start();
             var level = host.Adapter.LevelData;
+            Do(host, Enumerable.Repeat("wheel -1", 6).ToArray());
+            host.Wait(2);
+            Assert.Contains("node 49 at " + At(host, level.GoalNode) + " Undiscovered goal glow " + Color.magenta, Do(host, "show"));
 
             Drag(host, 0, "512 384", At(host, level.GoalNode));
             host.Wait(HackProgram.ComputeHackTime(level.StartNode, level.GoalNode, Params.HackBaseTime) + 0.1f);
@@ -233,6 +248,7 @@ namespace Tests
             Assert.Equal(1f, Alpha("This node is yours.  Drag it..."));
 
             Drag(host, 0, "512 384", "20 384");
+            Assert.InRange(Alpha("This node is yours.  Drag it..."), 0.1f, 0.9f);
             host.Wait(1);
             Assert.Equal(0f, Alpha("...to here."));
             Assert.Equal(1f, Alpha("Right-click to cancel this program."));

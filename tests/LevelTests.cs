@@ -17,7 +17,7 @@ namespace Tests
         }
 
         [Fact]
-        public void SeedGivesTheSameLevelWithStartDiscoveredAndGoalLast()
+        public void SeedGivesTheSameLevelWithTheGoalLast()
         {
             var level = Generate(250);
             var again = Generate(250);
@@ -26,15 +26,11 @@ namespace Tests
             Assert.Equal(level.Nodes.Select(n => n.Position), again.Nodes.Select(n => n.Position));
             Assert.Equal(level.Nodes.Select(n => n.Cores), again.Nodes.Select(n => n.Cores));
             Assert.NotEqual(level.Nodes.Select(n => n.Position), Generate(251).Nodes.Select(n => n.Position));
-            Assert.All(level.Nodes, n => Assert.InRange(n.Position.magnitude, 0f, 50f));
+            Assert.All(level.Nodes, n => Assert.True(n.Position.x >= 0 && n.Position.y >= 0 && n.Position.z >= 0 && n.Position.x < 50 && n.Position.y < 50 && n.Position.z < 50));
             Assert.All(level.Nodes, n => Assert.InRange(n.Cores, 1, 9));
 
-            Assert.Equal(NodeState.Discovered, level.StartNode.State);
-            Assert.NotEmpty(level.StartNode.Connections);
-            Assert.All(level.StartNode.Connections, n => Assert.Equal(NodeState.Undiscovered, n.State));
             Assert.True(level.GoalNode.IsGoal);
             Assert.Same(level.Nodes.Last(), level.GoalNode);
-            Assert.All(level.Nodes.Where(n => n != level.StartNode && !level.StartNode.Connections.Contains(n)), n => Assert.Equal(NodeState.Hidden, n.State));
         }
     }
 }

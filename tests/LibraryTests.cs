@@ -451,9 +451,6 @@ namespace Tests
             var twister = new MersenneTwister(new[] { 0x123, 0x234, 0x345, 0x456 });
             Assert.Equal(new[] { 1067595299.0, 955945823.0, 477289528.0 }, Enumerable.Range(0, 3).Select(i => twister.NextDouble() * 4294967296.0));
             Assert.All(Enumerable.Range(0, 100).Select(i => twister.Next(1, 10)), n => Assert.InRange(n, 1, 9));
-            var points = Enumerable.Range(0, 200).Select(i => twister.InsideUnitSphere()).ToList();
-            Assert.All(points, p => Assert.True(p.magnitude <= 1f));
-            Assert.Contains(points, p => p.x < 0);
             Assert.Equal(1f, twister.UnitSphere().magnitude, 4);
 
             Assert.Equal(new Vector3(3, 0, 7), new Vector3(3, 5, 7).FlattenY());

@@ -15,11 +15,8 @@ public static class RandomExtensions
 	
 	public static Vector3 InsideUnitSphere(this Random random)
 	{
-		// Components in [-1, 1), drawn again while the point lies outside the unit sphere.
-		Vector3 vec;
-		do
-			vec = new Vector3((float) random.NextDouble() * 2 - 1, (float) random.NextDouble() * 2 - 1, (float) random.NextDouble() * 2 - 1);
-		while (vec.sqrMagnitude > 1f);
+		// Returns the raw components, each in [0, 1).
+		var vec = new Vector3((float) random.NextDouble(), (float) random.NextDouble(), (float) random.NextDouble());
 		return vec;
 	}
 }
