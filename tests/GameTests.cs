@@ -57,12 +57,14 @@ namespace Tests
             var error = Console.Error;
             var log = new StringWriter();
             Console.SetError(log);
+            Log.SetImplementation(new Captured());
             var host = Start();
             Console.SetError(error);
             var level = host.Adapter.LevelData;
             var output = Do(host, "show");
 
-            Assert.Contains("[Log] Log set to type UnityLog.", log.ToString());
+            Assert.Contains("[Warning] Log has been written to before implmentation was set", log.ToString());
+            Assert.Contains("[Log] Pushed activity Hackeon.UI.Activities.RootActivity.", log.ToString());
             Assert.Contains("node 0 at 512 384 Discovered glow " + Color.green, output);
             Assert.Contains("node 34 at 624 84 Undiscovered glow " + Color.gray, output);
             Assert.Contains("label \"8\"", output);

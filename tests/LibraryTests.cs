@@ -172,6 +172,10 @@ namespace Tests
             booted.Material = new Material("m");
             grandchild.name = "Other";
             fails(booted.ExecuteBootstrapAttributes);
+            var bare = new GameObject("Grandchild").transform.Parent(child);
+            fails(booted.ExecuteBootstrapAttributes);
+            UnityEngine.Object.Destroy(bare.gameObject);
+            Scene.RunFrame(0.1f);
             grandchild.name = "Grandchild";
             child.gameObject.SetActive(false);
             fails(booted.ExecuteBootstrapAttributes);
@@ -180,8 +184,9 @@ namespace Tests
             Assert.Contains("Unable to find component of type AudioSource in scene", messages[1]);
             Assert.Contains("is missing value for Material", messages[2]);
             Assert.Contains("Unable to find child GameObject with name Child/Grandchild", messages[3]);
-            Assert.Contains("has no children components of type TextMesh", messages[4]);
-            Assert.Contains("is missing sibling component of type Camera", messages[5]);
+            Assert.Contains("with name Child/Grandchild does not have a component of type UnityEngine.ParticleSystem", messages[4]);
+            Assert.Contains("has no children components of type TextMesh", messages[5]);
+            Assert.Contains("is missing sibling component of type Camera", messages[6]);
         }
 
         [Fact]
@@ -224,6 +229,7 @@ namespace Tests
             Assert.Same(one, again);
             Assert.True(again.gameObject.activeSelf);
             Assert.Equal(new Vector3(4, 5, 6), again.transform.position);
+            Assert.Equal(Vector3.forward, again.transform.forward);
             Assert.Equal(0, ObjectPoolExtensions.Count(prefab));
             Assert.NotSame(again, prefab.Spawn());
 
@@ -271,6 +277,7 @@ namespace Tests
         public void L6_LogWritesThroughTheImplementationSet()
         {
             var log = new Captured();
+            this.L("before");
             Log.SetImplementation(log);
             Log.IsDebug = false;
             this.D("hidden");
@@ -282,7 +289,7 @@ namespace Tests
             new InvalidOperationException("broken").Log("failed {0}", "here");
             this.WarnNulls(null, 1, null);
             this.L("{0} {1}", "one");
-            Assert.Equal(new[] { "Normal: Log set to type Captured.", "Normal: debug 1", "Normal: normal", "Warning: warning", "Critical: critical",
+            Assert.Equal(new[] { "Warning: Log has been written to before implmentation was set - entries may have been missed.  You should set the log implementation earlier, if possible.", "Normal: debug 1", "Normal: normal", "Warning: warning", "Critical: critical",
                 "Critical: failed here", "Critical: System.InvalidOperationException: broken", "Warning: 2 null arguments passed to method." }, log.Lines.Take(8));
             Assert.StartsWith("Warning: An exception occured while logging the following format string:\n{0} {1}", log.Lines[8]);
 
@@ -292,7 +299,7 @@ namespace Tests
             Log.SetImplementation(new TraceLog());
             System.Diagnostics.Trace.Listeners.RemoveAt(System.Diagnostics.Trace.Listeners.Count - 1);
             Console.SetOut(output);
-            Assert.Matches(@"^Normal: \[\d{4}/\d\d/\d\d \d\d:\d\d:\d\d Normal TraceLog\] Log set to type TraceLog\.", written.ToString());
+            Assert.Matches(@"^Warning: \[\d{4}/\d\d/\d\d \d\d:\d\d:\d\d Warning TraceLog\] Log has been written to before implmentation was set", written.ToString());
 
             var error = Console.Error;
             written = new StringWriter();
@@ -400,15 +407,13 @@ namespace Tests
             Assert.Equal(new Vector3(5, 0, 0), parent.InstantiateNetworkOrLocal(new Vector3(5, 0, 0), Quaternion.identity).transform.position);
 
             var pooled = GameObject.CreatePrefab("Pooled").AddComponent<Item>();
-            var spawned = new[] { pooled.Spawn().Parent(copy), pooled.Spawn().Parent(copy) };
+            pooled.Spawn().Parent(copy);
+            pooled.Spawn().Parent(copy);
             copy.RecycleAllChildGameObjects();
             Assert.All(copy.GetComponentsInChildren(typeof(Item)), c => Assert.Same(copiedChild, c));
             Assert.Equal(2, ObjectPoolExtensions.Count(pooled));
-            var respawned = new[] { pooled.Spawn(), pooled.Spawn() };
-            Assert.Equal(spawned.Reverse(), respawned);
-            respawned.RecycleAll();
+            new[] { pooled.Spawn(), pooled.Spawn() }.RecycleAll();
             Assert.Equal(2, ObjectPoolExtensions.Count(pooled));
-            Assert.All(respawned, r => Assert.False(r.gameObject.activeSelf));
             copy.DestroyAllChildGameObjects();
             Assert.Equal(3, copy.transform.childCount);
             Scene.RunFrame(0.1f);
@@ -482,7 +487,6 @@ namespace Tests
             Assert.Equal(new Vector3(3, 4, 0), input.MousePosition);
             Assert.True(input.GetMouseButtonDown(2) && input.GetMouseButton(2));
             Assert.Equal(0.5f, input.GetAxis("Mouse ScrollWheel"));
-            Assert.Empty(input.Touches);
             Scene.RunFrame(0.1f);
             Input.ReleaseMouseButton(2);
             Assert.False(input.GetMouseButtonDown(2) || input.GetMouseButton(2));

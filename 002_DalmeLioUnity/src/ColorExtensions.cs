@@ -10,18 +10,19 @@ public static class ColorExtensions
 	}
 
 	/// <summary>
-	/// Coroutine: each frame hands set the colour moved from from toward to by the game time
-	/// elapsed over seconds, and ends exactly on to.
+	/// Coroutine: each frame passes set a colour between from and to, the share of seconds
+	/// that has gone by in game time; it ends by passing exactly to.
 	/// </summary>
 	public static IEnumerator BlendToC(this Color from, Color to, float seconds, Action<Color> set)
 	{
 		var start = Time.time;
-		float t;
+		var t = 0f;
 
-		while ((t = (Time.time - start) / seconds) < 1f)
+		while (t < 1f)
 		{
 			set(Color.Lerp(from, to, t));
 			yield return null;
+			t = (Time.time - start) / seconds;
 		}
 
 		set(to);

@@ -53,6 +53,7 @@ namespace DalmeLio.Unity
 		/// </summary>
 		public static void Write(object context, Level level, string format, params object[] args)
 		{
+			_hasWritten = true;
 			try
 			{
 				var text = string.Format(format, args);

@@ -25,8 +25,6 @@ namespace UnityEngine
 
     public struct Touch
     {
-        public int fingerId;
-        public Vector2 position;
     }
 
     public static class Input
@@ -112,7 +110,6 @@ namespace UnityEngine
     public struct RaycastHit
     {
         public Collider collider;
-        public Vector3 point;
         public float distance;
     }
 
@@ -129,7 +126,7 @@ namespace UnityEngine
             {
                 var distance = collider.Intersect(ray);
                 if (distance.HasValue && distance.Value <= maxDistance && distance.Value < hitInfo.distance)
-                    hitInfo = new RaycastHit { collider = collider, distance = distance.Value, point = ray.GetPoint(distance.Value) };
+                    hitInfo = new RaycastHit { collider = collider, distance = distance.Value };
             }
             return hitInfo.collider != null;
         }

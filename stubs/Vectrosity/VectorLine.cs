@@ -26,6 +26,9 @@ namespace Vectrosity
         public float lineWidth;
         public Material material;
         public int maxDrawIndex;
+        /// <summary>
+        /// Stand-in only: set once Draw3DAuto has been called.
+        /// </summary>
         public bool drawn;
         public GameObject vectorObject;
 

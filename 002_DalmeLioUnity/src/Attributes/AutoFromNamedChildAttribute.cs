@@ -34,7 +34,7 @@ namespace DalmeLio.Unity.Attributes
 
             var foundComponent = transform.GetComponent(type);
 
-            if (foundComponent == null) throw new InvalidOperationException(string.Format("Child GameObject with name {0} does not have a component of type {1} for component {2}.", Name, transform, obj));
+            if (foundComponent == null) throw new InvalidOperationException(string.Format("Child GameObject with name {0} does not have a component of type {1} for component {2}.", Name, type, obj));
 
             fieldInfo.SetValue(obj, foundComponent);
         }

@@ -3,8 +3,8 @@ using System;
 namespace DalmeLio.Unity.NPack
 {
 	/// <summary>
-	/// MT19937, seeded by an array as the algorithm's reference init_by_array does. Next and
-	/// NextDouble draw from it through Sample.
+	/// MT19937, seeded by an array as the algorithm's reference init_by_array does.
+	/// Next(min, max) and NextDouble draw from it through Sample.
 	/// </summary>
 	public class MersenneTwister : Random
 	{
@@ -20,19 +20,29 @@ namespace DalmeLio.Unity.NPack
 		public MersenneTwister(int[] seed)
 		{
 			Init(19650218);
-			int i = 1, j = 0;
+			int i = 1;
+			int j = 0;
 			for (var k = Math.Max(N, seed.Length); k > 0; k--)
 			{
 				_mt[i] = (_mt[i] ^ ((_mt[i - 1] ^ (_mt[i - 1] >> 30)) * 1664525)) + (uint)seed[j] + (uint)j;
-				i++; j++;
-				if (i >= N) { _mt[0] = _mt[N - 1]; i = 1; }
+				i++;
+				j++;
+				if (i >= N)
+				{
+					_mt[0] = _mt[N - 1];
+					i = 1;
+				}
 				if (j >= seed.Length) j = 0;
 			}
 			for (var k = N - 1; k > 0; k--)
 			{
 				_mt[i] = (_mt[i] ^ ((_mt[i - 1] ^ (_mt[i - 1] >> 30)) * 1566083941)) - (uint)i;
 				i++;
-				if (i >= N) { _mt[0] = _mt[N - 1]; i = 1; }
+				if (i >= N)
+				{
+					_mt[0] = _mt[N - 1];
+					i = 1;
+				}
 			}
 			_mt[0] = 0x80000000;
 		}

@@ -26,10 +26,16 @@ namespace DalmeLio.Unity.UnityPatterns
 		void Send(string name)
 		{
 			foreach (var component in Receiver.GetComponents<MonoBehaviour>())
+			{
 				foreach (var method in component.GetType().GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic))
+				{
 					foreach (SignalAttribute attribute in method.GetCustomAttributes(typeof(SignalAttribute), true))
+					{
 						if ((attribute.name ?? method.Name) == name)
 							method.Invoke(component, null);
+					}
+				}
+			}
 		}
 	}
 }
