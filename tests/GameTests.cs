@@ -215,6 +215,11 @@ namespace Tests
             Do(host, "down 0 " + At(host, node), "up 0");
             Assert.Equal(node.Position, rig.FocusPoint);
             Assert.Contains("sounds: node click", Do(host, "show"));
+
+            host.Adapter.CameraAnimator = null;
+            host.Wait(3);
+            Do(host, "down 0 " + At(host, node), "up 0");
+            Assert.Contains("sounds: node click", Do(host, "show"));
         }
 
         [Fact]

@@ -330,8 +330,9 @@ namespace Tests
             Assert.Equal(-Vector3.right, rig.transform.forward);
             rig.PanInScreenSpace(new Vector3(0, 2, 0)).SetRangeWithYOffset(5, 1);
             Assert.Equal(new Vector3(6, 3, 0), rig.transform.position);
+            camera.transform.position = new Vector3(0, 0, -4);
             Scene.RunFrame(0.1f);
-            Assert.Equal(Vector3.Lerp(Vector3.zero, rig.transform.position, 0.5f).magnitude, camera.transform.position.magnitude, 3);
+            Assert.Equal(new Vector3(3, 1.5f, -2), camera.transform.position);
 
             camera.FocusCameraOnBounds(new Bounds(new Vector3(0, 0, 10), new Vector3(2, 2, 1)));
             Assert.Equal(3f, Vector3.Distance(camera.transform.position, new Vector3(0, 0, 10)), 4);
@@ -457,11 +458,12 @@ namespace Tests
             Assert.Equal(new[] { 1067595299.0, 955945823.0, 477289528.0 }, Enumerable.Range(0, 3).Select(i => twister.NextDouble() * 4294967296.0));
             Assert.All(Enumerable.Range(0, 100).Select(i => twister.Next(1, 10)), n => Assert.InRange(n, 1, 9));
             Assert.Equal(1f, twister.UnitSphere().magnitude, 4);
+            Assert.Contains(Enumerable.Range(0, 20).Select(i => twister.UnitSphere()), v => v.x < 0);
 
             Assert.Equal(new Vector3(3, 0, 7), new Vector3(3, 5, 7).FlattenY());
             Assert.Equal(new Rect(9, 18, 2, 4), new Vector3(10, 20, 30).ToCentredRect(2, 4));
             Assert.Equal(new Rect(9, 18, 2, 4), new Vector2(10, 20).ToCentredRect(2, 4));
-            Assert.Equal(new Vector3(2, 3, 4), new[] { new Vector3(2, 3, 4) }.ToBounds().size);
+            Assert.Equal(new Vector3(1, 2, 3), new[] { new Vector3(2, 3, 4), new Vector3(3, 5, 7) }.ToBounds().size);
             Assert.Equal(new Color(1, 0, 0, 0.5f), Color.red.WithAlpha(0.5f));
 
             var seen = new List<Color>();

@@ -5,11 +5,11 @@ using Random = System.Random;
 public static class RandomExtensions
 {
 	/// <summary>
-	/// Normalizes three NextDouble values, so the result has length one.
+	/// Normalizes three values in [-1, 1), so the result has length one and may point any way.
 	/// </summary>
 	public static Vector3 UnitSphere(this Random random)
 	{
-		var vec = new Vector3((float) random.NextDouble(), (float) random.NextDouble(), (float) random.NextDouble());
+		var vec = new Vector3((float) random.NextDouble() * 2 - 1, (float) random.NextDouble() * 2 - 1, (float) random.NextDouble() * 2 - 1);
 		return vec.normalized;
 	}
 	

@@ -1,11 +1,12 @@
 using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
 
 public static class Vector3Extensions
 {
 	public static Bounds ToBounds(this IEnumerable<Vector3> me)
 	{
-		var bounds = new Bounds();
+		var bounds = new Bounds(me.FirstOrDefault(), Vector3.zero);
 
 		foreach (var point in me)
 			bounds.Encapsulate(point);

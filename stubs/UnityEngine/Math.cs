@@ -53,24 +53,6 @@ namespace UnityEngine
             return a + (b - a) * t;
         }
 
-        /// <summary>
-        /// As Unity: the direction turns along the arc and the length goes linearly.
-        /// </summary>
-        public static Vector3 Slerp(Vector3 a, Vector3 b, float t)
-        {
-            t = Mathf.Clamp01(t);
-            float ma = a.magnitude, mb = b.magnitude;
-            if (ma < 1e-5f || mb < 1e-5f) return Lerp(a, b, t);
-            var na = a / ma;
-            var nb = b / mb;
-            var angle = Mathf.Acos(Mathf.Clamp(Dot(na, nb), -1f, 1f));
-            if (angle < 1e-4f) return Lerp(a, b, t);
-            var axis = Cross(na, nb);
-            if (axis.sqrMagnitude < 1e-10f) return Lerp(a, b, t);
-            var rotated = Quaternion.AngleAxis(angle * t * Mathf.Rad2Deg, axis) * na;
-            return rotated * (ma + (mb - ma) * t);
-        }
-
         public static Vector3 operator +(Vector3 a, Vector3 b) { return new Vector3(a.x + b.x, a.y + b.y, a.z + b.z); }
         public static Vector3 operator -(Vector3 a, Vector3 b) { return new Vector3(a.x - b.x, a.y - b.y, a.z - b.z); }
         public static Vector3 operator -(Vector3 a) { return new Vector3(-a.x, -a.y, -a.z); }
@@ -106,11 +88,6 @@ namespace UnityEngine
 
         public static Quaternion Euler(Vector3 euler) { return Euler(euler.x, euler.y, euler.z); }
 
-        public static Quaternion AngleAxis(float angle, Vector3 axis)
-        {
-            return new Quaternion(N.Quaternion.CreateFromAxisAngle(N.Vector3.Normalize(axis.ToNumerics()), angle * Mathf.Deg2Rad));
-        }
-
         /// <summary>
         /// A rotation whose forward is the given direction and whose up is as close to upwards as
         /// it can be; a zero direction gives identity.
@@ -145,7 +122,6 @@ namespace UnityEngine
         public static float Sin(float f) { return (float)Math.Sin(f); }
         public static float Tan(float f) { return (float)Math.Tan(f); }
         public static float Atan(float f) { return (float)Math.Atan(f); }
-        public static float Acos(float f) { return (float)Math.Acos(f); }
         public static float Abs(float f) { return Math.Abs(f); }
         public static float Min(float a, float b) { return Math.Min(a, b); }
         public static float Max(float a, float b) { return Math.Max(a, b); }

@@ -103,9 +103,8 @@ namespace Hackeon.Components
 
             public Connection(Node a, Node b)
             {
-                // Orders the ends by x so that a-b and b-a give the same A and B, which Equals
-                // depends on. Two nodes with equal x keep the argument order swapped, so those do
-                // not collapse.
+                // Orders the ends by x; Equals also accepts the swapped order, so two nodes with
+                // equal x still collapse.
                 if (a.Position.x < b.Position.x)
                 {
                     A = a;
@@ -124,7 +123,7 @@ namespace Hackeon.Components
             public override bool Equals(object obj)
             {
                 var other = obj as Connection;
-                return other != null && other.A == A && other.B == B;
+                return other != null && ((other.A == A && other.B == B) || (other.A == B && other.B == A));
             }
 
             public override int GetHashCode()

@@ -27,6 +27,7 @@ namespace Hackeon.Components {
 
         public void TurnOn() {
             StopAllCoroutines();
+            Clear();
             StartCoroutine(PlayWinEffectsThenExitC());
         }
 

@@ -34,7 +34,7 @@ namespace DalmeLio.Unity.Components
             var moveFactorPerSecond = Mathf.Max(0.01f, MoveFactorPerSecond);
             // Example: a factor of 5 at 0.02 s per frame gives t = 0.1, so each frame covers 10%
             // of what is left.
-            Camera.transform.position = Vector3.Slerp(Camera.transform.position, this.transform.position, Mathf.Clamp01(moveFactorPerSecond * Time.deltaTime));
+            Camera.transform.position = Vector3.Lerp(Camera.transform.position, this.transform.position, Mathf.Clamp01(moveFactorPerSecond * Time.deltaTime));
 
             // Rotation matching - cheap CameraAnimatorComponent
             var turnFactorPerSecond = Mathf.Max(0.01f, TurnFactorPerSecond);

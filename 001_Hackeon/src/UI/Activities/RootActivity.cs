@@ -97,8 +97,7 @@ namespace Hackeon.UI.Activities
                 var node = Camera.GetComponentAtScreenXy<NodeComponent>(Input.MousePosition);
                 if (node)
                 {
-                    // Unlike the drag handlers, this path does not check CameraAnimator for null.
-                    CameraAnimator.PanToFocus(node.transform.position);
+                    if (CameraAnimator) CameraAnimator.PanToFocus(node.transform.position);
                     PlayAudioClip(AudioManager.NodeClickSound);
                 }
             }
