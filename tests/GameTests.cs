@@ -143,7 +143,7 @@ namespace Tests
 
             Do(host, "down 0 512 384", "move 530 400", "move 20 384");
             var preview = VectorLine.Live.Single(l => l.name == "Watchtower Radius");
-            Assert.Equal(start.Cores * 3.5f, Vector3.Distance(preview.points3[0], start.Position), 3);
+            Assert.Equal(start.Cores * Params.WatchtowerRadiusPerCore, Vector3.Distance(preview.points3[0], start.Position), 3);
             Do(host, "up 0");
             host.Wait(30);
 

@@ -32,7 +32,7 @@ namespace Hackeon.Programs
 
             // With base 3.5, a 2-core attacker on a 6-core target takes 3.5 * 6 / 2 = 10.5 scene
             // seconds.
-            _duration = ComputeHackTime(node.Data, otherNode.Data, 3.5f);
+            _duration = ComputeHackTime(node.Data, otherNode.Data, Params.HackBaseTime);
         }
 
         #endregion

@@ -109,7 +109,7 @@ namespace Hackeon.Programs
         /// </summary>
         public static float ComputeWatchtowerRadius(Node node)
         {
-            return node.Cores * 3.5f;
+            return node.Cores * Params.WatchtowerRadiusPerCore;
         }
 
         #endregion
