@@ -52,8 +52,8 @@ namespace DalmeLio.Unity
 
             // Reciprocal half-extents. Example: a 1920-wide screen with an inset of 15 gives
             // 1/945.
-            float maxCoordMagnitude = 1f / (((screenWidth * 0.5f) - edgeInsetPixels));
-            float maxXMagnitude = 1f / (((screenHeight * 0.5f) - edgeInsetPixels));
+            float maxXMagnitude = 1f / (((screenWidth * 0.5f) - edgeInsetPixels));
+            float maxYMagnitude = 1f / (((screenHeight * 0.5f) - edgeInsetPixels));
 
             Vector3 target = camera.WorldToScreenPoint(worldPosition);
 
@@ -62,8 +62,8 @@ namespace DalmeLio.Unity
             // make sure the vector is positive
             if (target.z < float.Epsilon) target *= -100000;
 
-            target.x = target.x * maxCoordMagnitude;
-            target.y = target.y * maxXMagnitude;
+            target.x = target.x * maxXMagnitude;
+            target.y = target.y * maxYMagnitude;
             target.z = 0;
 
             target.y = -target.y;
@@ -81,8 +81,8 @@ namespace DalmeLio.Unity
 
             target.z = Mathf.Clamp01(target.magnitude);
 
-            target.x = target.x / maxCoordMagnitude;
-            target.y = target.y / maxXMagnitude;
+            target.x = target.x / maxXMagnitude;
+            target.y = target.y / maxYMagnitude;
 
             return target + screenCenter;
         }

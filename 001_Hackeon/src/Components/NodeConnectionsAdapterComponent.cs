@@ -74,11 +74,11 @@ namespace Hackeon.Components
         /// </summary>
         static IEnumerable<Connection> CreateDistinctConnections(Level level, System.Func<Node, NodeComponent> componentFetcher)
         {
-            var connection = level.Nodes.SelectMany(n => n.Connections, (n, c) => new { n, c }) // gross but concise.
+            var connections = level.Nodes.SelectMany(n => n.Connections, (n, c) => new { n, c }) // gross but concise.
                 .Where(a => a.n.State >= NodeState.Discovered || a.c.State >= NodeState.Discovered)
                 .Select(a => new Connection(a.n, a.c));
 
-            var distinctlines = connection.Distinct();
+            var distinctlines = connections.Distinct();
 
             return distinctlines;
         }

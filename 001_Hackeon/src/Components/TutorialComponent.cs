@@ -121,12 +121,10 @@ namespace Hackeon.Components {
         }
 
         IEnumerator GoodLuckC(Node startNode, Node watchtowerNode) {
-            // The names are swapped here: the first lookup is the start node and the second is the
-            // node that now has the watchtower.
-            var watchtowerNodeComponent = _scene.NodeListAdapter.GetComponentForData(startNode);
-            var revealedNodeComponent = _scene.NodeListAdapter.GetComponentForData(watchtowerNode);
+            var startNodeComponent = _scene.NodeListAdapter.GetComponentForData(startNode);
+            var watchtowerNodeComponent = _scene.NodeListAdapter.GetComponentForData(watchtowerNode);
 
-            var revealedNodesInstructionText = FloatingTextPrefab.Spawn().Position(revealedNodeComponent.transform.position);
+            var revealedNodesInstructionText = FloatingTextPrefab.Spawn().Position(watchtowerNodeComponent.transform.position);
             revealedNodesInstructionText.Text = "New nodes are revealed...";
             revealedNodesInstructionText.Scale = 2;
 
@@ -146,9 +144,9 @@ namespace Hackeon.Components {
 
             revealedNodesInstructionText.TurnOff();
             
-            _scene.CameraAnimator.SetFocus(watchtowerNodeComponent).SetRange(30);
+            _scene.CameraAnimator.SetFocus(startNodeComponent).SetRange(30);
 
-            var goodLuckInstructionText = FloatingTextPrefab.Spawn().Position(watchtowerNodeComponent.transform.position);
+            var goodLuckInstructionText = FloatingTextPrefab.Spawn().Position(startNodeComponent.transform.position);
 			goodLuckInstructionText.Text = "Seek out the target node!";
 
 			yield return new WaitForSeconds(5f);

@@ -19,14 +19,12 @@ namespace Hackeon.Service
         public static float DistanceToLineSegment(Vector3 v, Vector3 w, Vector3 p)
         {
             // Return minimum distance between line segment vw and point p
-            var l2 = Vector3.Distance(v, w);
-            // Here l2 holds the length, not its square, so the divide squares it; zero length
-            // falls back to point distance.
-            if (Mathf.Approximately(l2, 0.0f)) return Vector3.Distance(p, v);   // v == w case
+            var length = Vector3.Distance(v, w);
+            if (Mathf.Approximately(length, 0.0f)) return Vector3.Distance(p, v);   // v == w case
             // Consider the line extending the segment, parameterized as v + t (w - v).
             // We find projection of point p onto the line. 
             // It falls where t = [(p-v) . (w-v)] / |w-v|^2
-            var t = ((p.x - v.x) * (w.x - v.x) + (p.y - v.y) * (w.y - v.y) + (p.z - v.z) * (w.z - v.z)) / (l2 * l2);
+            var t = ((p.x - v.x) * (w.x - v.x) + (p.y - v.y) * (w.y - v.y) + (p.z - v.z) * (w.z - v.z)) / (length * length);
             if (t < 0) return Vector3.Distance(p, v);       // Beyond the 'v' end of the segment
             else if (t > 1) return Vector3.Distance(p, w);  // Beyond the 'w' end of the segment
 

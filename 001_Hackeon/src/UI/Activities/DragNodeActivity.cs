@@ -94,8 +94,8 @@ namespace Hackeon.UI.Activities
             {
                 var radius = WatchtowerProgram.ComputeWatchtowerRadius(_node.Data);
 
-                var wat = new WatchtowerProgram(Context, _node);
-                LevelData.Programs.Start(wat);
+                var watchtower = new WatchtowerProgram(Context, _node);
+                LevelData.Programs.Start(watchtower);
             }
             else
             {
