@@ -97,9 +97,7 @@ namespace DalmeLio.Unity
 
             if (Physics.Raycast(ray, out hit, float.MaxValue, layerMask))
             {
-                var component = hit.collider.gameObject.GetComponents<T>();
-                var first = component.FirstOrDefault();
-                return first;
+                return hit.collider.gameObject.GetComponents<T>().FirstOrDefault();
             }
 
             return default(T);

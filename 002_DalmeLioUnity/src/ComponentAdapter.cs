@@ -31,7 +31,7 @@ namespace DalmeLio.Unity
 
             if (_model != null)
             {
-                _instance = OnInitialise((TModel)model, context, parent);
+                _instance = OnInitialise(model, context, parent);
 
                 // A null result from OnInitialise is allowed and returned as is; only a non-null
                 // instance gets the model's text as its name.

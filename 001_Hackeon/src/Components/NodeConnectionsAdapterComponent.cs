@@ -78,9 +78,7 @@ namespace Hackeon.Components
                 .Where(a => a.n.State >= NodeState.Discovered || a.c.State >= NodeState.Discovered)
                 .Select(a => new Connection(a.n, a.c));
 
-            var distinctlines = connections.Distinct();
-
-            return distinctlines;
+            return connections.Distinct();
         }
 
         /// <summary>

@@ -55,7 +55,7 @@ namespace DalmeLio.Unity.UI
             /// <summary>
             /// Read through the context on every access.
             /// </summary>
-            protected internal IInput Input { get { var context = _controller._context; return context.Input; } }
+            protected internal IInput Input { get { return _controller._context.Input; } }
 
             protected internal virtual void OnOpened() { }
             protected internal virtual void OnClosed() { }

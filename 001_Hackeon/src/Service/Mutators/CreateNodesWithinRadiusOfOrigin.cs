@@ -25,7 +25,6 @@ namespace Hackeon.Service.Mutators
                 System.Random rand = new MersenneTwister(seed);
 
                 var pos = rand.InsideUnitSphere() * MutatorParams.WithinRadius;
-                pos = new Vector3(pos.x, pos.y, pos.z);
 
                 // The upper bound is exclusive, so cores are 1 to 9.
                 var cores = rand.Next(1, 10);

@@ -27,15 +27,13 @@ namespace Hackeon.Service.Mutators
                                         float obstructionRadius
             )
         {
-            bool result;
             // Nodes within the radius of either end are ignored, so close neighbours never block a
             // link; a blocker must be under the radius from the segment.
-            result =
+            return
                 potentialObstructors.Except(new[] {end1, end2})
                                     .Where(po => Vector3.Distance(po.Position, end1.Position) > obstructionRadius)  // Don't let this point be 'po' i.e. the point we're testing for collision
                                     .Where(po => Vector3.Distance(po.Position, end2.Position) > obstructionRadius)  // Ditto
                                     .Any(other => Geometry.DistanceToLineSegment(end1.Position, end2.Position, other.Position) < obstructionRadius);
-            return result;
         }
     }
 }

@@ -92,8 +92,6 @@ namespace Hackeon.UI.Activities
             // pointer.
             if (IsDraggingForWatchtower())
             {
-                var radius = WatchtowerProgram.ComputeWatchtowerRadius(_node.Data);
-
                 var watchtower = new WatchtowerProgram(Context, _node);
                 LevelData.Programs.Start(watchtower);
             }
