@@ -17,8 +17,8 @@ namespace DalmeLio.Unity
                 var diag = Mathf.Sqrt(Screen.width * Screen.width + Screen.height * Screen.height);
 
                 //Hmm, 21" is a blatant guess, but bear with me: according to Apple:
-                // iP  d 4 spec:	132 dpi	@ 9.7  in
-                // iPhoe 3 spec:	163 dpi	@ 3.5  in
+                // iPad 2 spec:	132 dpi	@ 9.7  in
+                // iPhone 3 spec:	163 dpi	@ 3.5  in
                 // iPad 3 Spec:	264 dpi	@ 9.7  in
                 // iPhone 4 Spec:	326 dpi	@ 3.5  in
                 //So scaling upto 21" gets you an MBP at 110dpi which seems about right...

@@ -30,13 +30,13 @@ namespace DalmeLio.Unity.Components
             if (FocusTarget)
                 FocusPoint = FocusTarget.position;
 
-            // Position matching - cheap CameraAnimatorComponent
+            // Position matching
             var moveFactorPerSecond = Mathf.Max(0.01f, MoveFactorPerSecond);
             // Example: a factor of 5 at 0.02 s per frame gives t = 0.1, so each frame covers 10%
             // of what is left.
             Camera.transform.position = Vector3.Lerp(Camera.transform.position, this.transform.position, Mathf.Clamp01(moveFactorPerSecond * Time.deltaTime));
 
-            // Rotation matching - cheap CameraAnimatorComponent
+            // Rotation matching
             var turnFactorPerSecond = Mathf.Max(0.01f, TurnFactorPerSecond);
             Camera.transform.rotation = Quaternion.Slerp(Camera.transform.rotation, this.transform.rotation, Mathf.Clamp01(turnFactorPerSecond * Time.deltaTime));
         }
